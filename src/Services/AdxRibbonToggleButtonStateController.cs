@@ -300,6 +300,7 @@ namespace caltevia.Common.AddInExpress.Services
 
         private void ResetImpl(IntPtr windowHandle)
         {
+            Reset(windowHandle);
         }
 
         /// <summary>
