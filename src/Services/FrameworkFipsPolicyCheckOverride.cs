@@ -20,12 +20,13 @@ namespace caltevia.Common.AddInExpress.Services
             {
                 var cryptoConfigType = typeof(CryptoConfig);
 
-                // Fields are looked up by name. If a field is missing, the null-conditional skips
-                // it silently and the method still returns true.
-                FieldInfo fi = cryptoConfigType.GetField("s_fipsAesAlgorithm", BindingFlags.NonPublic | BindingFlags.Static);
+                // The framework caches the policy in these private fields: the cached value is set
+                // off and marked as read, so AllowOnlyFipsAlgorithms answers false from now on.
+                // If a field is missing, the null-conditional skips it silently.
+                FieldInfo fi = cryptoConfigType.GetField("s_fipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
                 fi?.SetValue(null, false);
 
-                FieldInfo fi2 = cryptoConfigType.GetField("WhitelistKeyTransformMethod", BindingFlags.NonPublic | BindingFlags.Static);
+                FieldInfo fi2 = cryptoConfigType.GetField("s_haveFipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
                 fi2?.SetValue(null, true);
 
                 return true;
