@@ -41,7 +41,7 @@ namespace caltevia.Common.AddInExpress.Services
             // Exposes every replicated button paired with its source split button, as ribbon
             // components. A fresh list is built on each call.
             _getButtonsWithoutIdMappings = () =>
-                ReplicatedAdxRibbonButtons.Select((tuple, i) => ((IADXRibbonComponent)tuple.Item1, (IADXRibbonComponent)tuple.Item2)).ToList();
+                ReplicatedAdxRibbonButtons.Select(tuple => ((IADXRibbonComponent)tuple.button, (IADXRibbonComponent)tuple.splitButton)).ToList();
         }
 
         public GetButtonsWithoutIdMappings GetButtonsWithoutIdMappings => _getButtonsWithoutIdMappings;
@@ -122,7 +122,7 @@ namespace caltevia.Common.AddInExpress.Services
                 }
         }
 
-        #region Implementation of IProceduralButtonMappingsProvider
+        #region Procedural button events
 
         public void SubscribeProceduralButtonEvents()
         {
@@ -142,18 +142,18 @@ namespace caltevia.Common.AddInExpress.Services
             foreach (var tuple in GetProceduralButtonActions())
                 foreach (var invocation in tuple.eventHandler.GetInvocationList())
                     if (unsubscribe)
-                        tuple.uninstallEventInfo?.RemoveEventHandler(tuple.button, invocation);
+                        tuple.buttonEventInfo?.RemoveEventHandler(tuple.button, invocation);
                     else
-                        tuple.uninstallEventInfo?.AddEventHandler(tuple.button, invocation);
+                        tuple.buttonEventInfo?.AddEventHandler(tuple.button, invocation);
         }
 
-        private (ADXRibbonButton button, Delegate eventHandler, EventInfo uninstallEventInfo)[] GetProceduralButtonActions()
+        private (ADXRibbonButton button, Delegate eventHandler, EventInfo buttonEventInfo)[] GetProceduralButtonActions()
         {
             lock (_proceduralListLockObj)
             {
                 try
                 {
-                    var list = new List<(ADXRibbonButton button, Delegate eventHandler, EventInfo uninstallEventInfo)>();
+                    var list = new List<(ADXRibbonButton button, Delegate eventHandler, EventInfo buttonEventInfo)>();
 
                     foreach (var tuple in ReplicatedAdxRibbonButtons)
                     {
@@ -164,12 +164,12 @@ namespace caltevia.Common.AddInExpress.Services
                             var eventField = typeof(ADXRibbonSplitButton)
                                 .GetField(eventInfo.Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
 
-                            var del = (Delegate)eventField?.GetValue(tuple.splitButton);
+                            var eventHandler = (Delegate)eventField?.GetValue(tuple.splitButton);
 
-                            if (del != null)
+                            if (eventHandler != null)
                             {
                                 var matchingButtonEvent = ButtonControlEvents.FirstOrDefault(e => e.Name == eventInfo.Name);
-                                list.Add(new ValueTuple<ADXRibbonButton, Delegate, EventInfo>(tuple.button, del, matchingButtonEvent));
+                                list.Add((tuple.button, eventHandler, matchingButtonEvent));
                             }
                         }
                     }
@@ -181,7 +181,7 @@ namespace caltevia.Common.AddInExpress.Services
                     // Any reflection failure leaves an empty result, so no handlers are copied or
                     // removed.
                     LogWrapper.Error(e, "");
-                    return new (ADXRibbonButton button, Delegate eventHandler, EventInfo uninstallEventInfo)[0];
+                    return new (ADXRibbonButton button, Delegate eventHandler, EventInfo buttonEventInfo)[0];
                 }
             }
         }
