@@ -23,11 +23,11 @@ namespace caltevia.Common.AddInExpress.Services
                 // The framework caches the policy in these private fields: the cached value is set
                 // off and marked as read, so AllowOnlyFipsAlgorithms answers false from now on.
                 // If a field is missing, the null-conditional skips it silently.
-                FieldInfo fi = cryptoConfigType.GetField("s_fipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
-                fi?.SetValue(null, false);
+                FieldInfo fipsAlgorithmPolicyField = cryptoConfigType.GetField("s_fipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
+                fipsAlgorithmPolicyField?.SetValue(null, false);
 
-                FieldInfo fi2 = cryptoConfigType.GetField("s_haveFipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
-                fi2?.SetValue(null, true);
+                FieldInfo haveFipsAlgorithmPolicyField = cryptoConfigType.GetField("s_haveFipsAlgorithmPolicy", BindingFlags.NonPublic | BindingFlags.Static);
+                haveFipsAlgorithmPolicyField?.SetValue(null, true);
 
                 return true;
             }
