@@ -178,9 +178,9 @@ namespace caltevia.Common.AddInExpress.Model
             {
                 if (control is ADXRibbonMenu ribbonMenu)
                 {
-                    foreach (var control2 in ribbonMenu.Controls)
+                    foreach (var menuControl in ribbonMenu.Controls)
                     {
-                        if (control2 is ADXRibbonButton ribbonButton)
+                        if (menuControl is ADXRibbonButton ribbonButton)
                         {
                             // The content button has the same id as the split plus a suffix. 
                             if (ribbonButton.Id.StartsWith(_ribbonSplitButton.Id, StringComparison.Ordinal))
