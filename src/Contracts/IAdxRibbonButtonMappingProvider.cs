@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 using caltevia.Common.AddInExpress.Model;
 
 namespace caltevia.Common.AddInExpress.Contracts
@@ -7,6 +10,6 @@ namespace caltevia.Common.AddInExpress.Contracts
     /// </summary>
     public interface IAdxRibbonButtonMappingProvider
     {
-        System.Collections.Generic.IDictionary<System.Guid, RibbonToggleButton> GetAdxRibbonButtonMapping();
+        IDictionary<Guid, RibbonToggleButton> GetAdxRibbonButtonMapping();
     }
 }
